@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Tracks elapsed time in units of inDuration and sets fadeout once t passes maximum plus half of
-/// hold.
+/// Fades its Image in from minimum to maximum alpha over inDuration, holds it, and fades it out
+/// again once t passes maximum plus half of hold.
 /// </summary>
 public class ImageFader : MonoBehaviour
 {    
@@ -41,12 +41,13 @@ public class ImageFader : MonoBehaviour
         if (!fadeout && t <= maximum+hold/2)
         {
             alphaChannel = GetComponent<Image>();
+            alphaChannel.color = new Color(ColorV, ColorV, ColorV, Mathf.Lerp(minimum, maximum, t));
         }
         else
         {
 
-            // The result is only kept in the local t, so no field or colour changes here.
             t = (t-maximum-hold/2) / (outDuration-maximum-hold/2);
+            alphaChannel.color = new Color(ColorV, ColorV, ColorV, Mathf.Lerp(maximum, minimum, t));
         }
     }
 }

@@ -63,6 +63,17 @@ public class GameTests
     }
 
     [Fact]
+    public void TitleFadesInHoldsAndFadesOut()
+    {
+        Program.Begin();
+        Assert.InRange(Number(Do("wait 2.5"), "alpha"), 0.4f, 0.6f);
+        Assert.Equal(1, Number(Do("wait 2.6"), "alpha"));
+        Assert.Equal(1, Number(Do("wait 12"), "alpha"));
+        Assert.InRange(Number(Do("wait 4"), "alpha"), 0.4f, 0.6f);
+        Assert.Equal(0, Number(Do("wait 4"), "alpha"));
+    }
+
+    [Fact]
     public void StartLoadsGameplay()
     {
         Program.Begin();
