@@ -32,8 +32,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
         /// <summary>Adds first what the type's [RequireComponent] names and this object lacks.</summary>
         public Component AddComponent(Type type)
         {
