@@ -175,8 +175,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        /// <summary>Every clip played by any source, with its volume and pitch, for the host to read and clear.</summary>
-        public static readonly List<(AudioClip clip, float volume, float pitch)> played = new List<(AudioClip, float, float)>();
+        /// <summary>Every clip played by any source, with its pitch, for the host to read and clear.</summary>
+        public static readonly List<(AudioClip clip, float pitch)> played = new List<(AudioClip, float)>();
 
         public float pitch = 1;
         float playingUntil;
@@ -185,7 +185,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            played.Add((clip, volumeScale, pitch));
+            played.Add((clip, pitch));
             playingUntil = Math.Max(playingUntil, Time.time + clip.length);
         }
     }
